@@ -32,7 +32,7 @@ namespace UnityEngine.UI{
         public void Awake(){
             inst = this;
             requestQueue = new List<HttpRequest>();
-            hostURL = "game.example:8081/client";
+            hostURL = BuildSettings.IAPHost;
             online = true;
             AllowIAP = true;
         }
