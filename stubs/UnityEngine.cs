@@ -99,6 +99,9 @@ namespace UnityEngine
 		/// <summary>Queues a callback for the next frame, as the engine delivers a service's answer.</summary>
 		public static void Later(Action action) { lock (later) later.Add(action); }
 
+		/// <summary>True while callbacks wait for a frame.</summary>
+		public static bool Pending { get { lock (later) return later.Count > 0; } }
+
 		/// <summary>One frame: queued callbacks, then Start once for new components, then Update on each live one.</summary>
 		public static void RunFrame()
 		{
@@ -162,26 +165,26 @@ namespace UnityEngine
 	public static class PlayerPrefs
 	{
 		static string loadedFrom;
-		static Dictionary<string, float> values;
+		static Dictionary<string, double> values;
 
 		static string file { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"); } }
 
-		static Dictionary<string, float> Values
+		static Dictionary<string, double> Values
 		{
 			get
 			{
 				if (loadedFrom != file)
 				{
 					loadedFrom = file;
-					values = File.Exists(file) ? JsonSerializer.Deserialize<Dictionary<string, float>>(File.ReadAllText(file)) : new Dictionary<string, float>();
+					values = File.Exists(file) ? JsonSerializer.Deserialize<Dictionary<string, double>>(File.ReadAllText(file)) : new Dictionary<string, double>();
 				}
 				return values;
 			}
 		}
 
-		public static int GetInt(string key, int defaultValue = 0) { return Values.TryGetValue(key, out float v) ? (int)v : defaultValue; }
+		public static int GetInt(string key, int defaultValue = 0) { return Values.TryGetValue(key, out double v) ? (int)v : defaultValue; }
 		public static void SetInt(string key, int value) { Values[key] = value; }
-		public static float GetFloat(string key, float defaultValue = 0f) { return Values.TryGetValue(key, out float v) ? v : defaultValue; }
+		public static float GetFloat(string key, float defaultValue = 0f) { return Values.TryGetValue(key, out double v) ? (float)v : defaultValue; }
 		public static void SetFloat(string key, float value) { Values[key] = value; }
 		public static void Save() { File.WriteAllText(file, JsonSerializer.Serialize(Values)); }
 	}

@@ -1,6 +1,9 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Threading;
+using StandIns;
+using Survival.Incendent;
 using UnityEngine;
 using Xunit;
 
@@ -9,10 +12,31 @@ using Xunit;
 
 static class World
 {
-	/// <summary>Points saves and PlayerPrefs at an empty folder.</summary>
-	public static void Fresh()
+	/// <summary>Points saves and PlayerPrefs at an empty folder, empties the services and starts a new game.</summary>
+	public static MyPlayer Fresh()
 	{
 		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "survival-tests", Guid.NewGuid().ToString("N"));
+		MyPlayer.instance.NewGame();
+		AtomicActionChecker.Log.Clear();
+		SceneIsland.instance.spawnBuildingController.blocks.Clear();
+		PlayGamesService.Scores.Clear();
+		PlayGamesService.Achievements.Clear();
+		PlayGamesService.SignInFails = false;
+		return MyPlayer.instance;
+	}
+
+	public static void SignIn()
+	{
+		GPGSLogin.Login();
+		Settle();
+	}
+
+	/// <summary>Runs frames until no callback waits any more.</summary>
+	public static void Settle()
+	{
+		do
+			Engine.RunFrame();
+		while (Engine.Pending);
 	}
 
 	public static void RunFramesUntil(Func<bool> done)
@@ -24,5 +48,21 @@ static class World
 			Engine.RunFrame();
 			Thread.Sleep(5);
 		}
+	}
+
+	public static int Count(this MyPlayer player, string itemName)
+	{
+		return player.items.GetItemsWithName(itemName).Sum(i => i.itemCount);
+	}
+
+	public static PlayerItemsTemplate Item(this MyPlayer player, string itemName)
+	{
+		return player.items.GetItemWithName(itemName);
+	}
+
+	public static double Progress(string achievementId)
+	{
+		PlayGamesService.Achievement achievement;
+		return PlayGamesService.Achievements.TryGetValue(achievementId, out achievement) ? achievement.percentCompleted : 0;
 	}
 }

@@ -1554,7 +1554,7 @@ public class MyPlayer
 	public int GetShootingWeaponStat(StatEnum stat)
 	{
 		PlayerItemsTemplate itemInSlot = items.GetItemInSlot(EquipedSlot.BothArm);
-		if (itemInSlot.itemInfo.forShooting)
+		if (itemInSlot != null && itemInSlot.itemInfo.forShooting)
 		{
 			PlayerItemsTemplate itemInSlot2 = items.GetItemInSlot(EquipedSlot.Quiver);
 			if (itemInSlot2 != null)

@@ -1,8 +1,13 @@
+public enum TargetMarket { GOOGLE, AMAZON, IOS }
+
 /// <summary>
 /// Build-time settings. Keys and bundle ids are placeholders: no real key ships here.
 /// </summary>
 public static class BuildSettings
 {
+	public static TargetMarket Market = TargetMarket.GOOGLE;
+	public static string AppodealAppKey = "appodeal-app-key";
+
 	/// <summary>Where IAPHelper posts its requests; runs and tests point it at their own server.</summary>
 	public static string IAPHost = "game.example:8081/client";
 }

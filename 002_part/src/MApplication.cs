@@ -1,0 +1,12 @@
+public class MApplication
+{
+	public static readonly MApplication instance = new MApplication();
+
+	/// <summary>Sets the game's parts going and loads the current save slot; with no save the player starts fresh.</summary>
+	public void Init()
+	{
+		MyAppodeal.instance.Init();
+		SaveLoad save = SaveController.Load(SaveController.CurrentSlot);
+		MyPlayer.instance.Load(ref save);
+	}
+}
