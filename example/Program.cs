@@ -16,6 +16,7 @@ static class Program
 		while (Engine.Pending);
 
 		Console.WriteLine("Signed in: " + GPGSLogin.authenticated + " (launches: " + GPGSLogin.LaunchGame + ")");
+		Console.WriteLine("IAP initialised: " + MyIAP.instance.isInitialize);
 		Console.WriteLine("Ads initialised: " + MyAppodeal.instance.isInit);
 		Console.WriteLine("HP: " + player.stats.GetStatValue(StatEnum.HP) + "/" + player.stats.GetStatValue(StatEnum.MAX_HP));
 		Console.WriteLine("Inventory: " + (player.items.Items.Count == 0 ? "empty"

@@ -5,6 +5,7 @@ public class MApplication
 	/// <summary>Sets the game's parts going and loads the current save slot; with no save the player starts fresh.</summary>
 	public void Init()
 	{
+		MyIAP.instance.Init();
 		MyAppodeal.instance.Init();
 		SaveLoad save = SaveController.Load(SaveController.CurrentSlot);
 		MyPlayer.instance.Load(ref save);

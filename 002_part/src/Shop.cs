@@ -52,6 +52,43 @@ public class ShopTemplate
 	public ShopTemplateActionsPet[] pet = new ShopTemplateActionsPet[0];
 }
 
+/// <summary>
+/// A purchase the store reports, by product name.
+/// </summary>
+public class EventBuyItem
+{
+	public string name;
+
+	public EventBuyItem(string name)
+	{
+		this.name = name;
+	}
+}
+
+public static class CastHelper
+{
+	public static bool Cast<T>(object value, out T result)
+	{
+		bool fits = value is T;
+		result = fits ? (T)value : default(T);
+		return fits;
+	}
+}
+
+/// <summary>
+/// The offers panel; after an offer is bought it shows the offers again.
+/// </summary>
+public class PanelOfferBuy
+{
+	public static readonly PanelOfferBuy Instance = new PanelOfferBuy();
+	public int updates;
+
+	public void UpdateBuyOffer()
+	{
+		updates++;
+	}
+}
+
 public enum EssenceSourceEnum { shop, offers, dino }
 
 public class EssencesBonusManager
@@ -156,6 +193,14 @@ namespace Survival.Interface.Game.Offer
 	{
 		public static readonly OfferChecker Instance = new OfferChecker();
 
+		/// <summary>The offer of that name from any of the game data's offer lists; null when there is none.</summary>
+		public Offer GetOffer(string name)
+		{
+			OffersCollections offers = ParseObjects.instance.Offers;
+			return offers.CommonDateOffers.Cast<Offer>().Concat(offers.Subscriptions).Concat(offers.AutoOfferLists.SelectMany(l => l.IndividualAutoOffers))
+				.FirstOrDefault(o => o.Name == name);
+		}
+
 		/// <summary>The offer the player picked to get for watching a video, with the card variant he picked.</summary>
 		public (Offer offer, int card)? SelectedOffer;
 
@@ -233,3 +278,5 @@ namespace Survival.Interface.Game.Sales
 		}
 	}
 }
+
+namespace Survival.Creature { }
