@@ -84,7 +84,7 @@ namespace UnityEngine.Purchasing
 		public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
 		{
 			Store.listener = listener;
-			Store.controller = new Store.StoreController { products = new ProductCollection { all = builder.products.Select(d => new Product { definition = d }).ToArray() } };
+			Store.controller = new Store.StoreController { products = new ProductCollection { all = builder.products.Select(d => Store.Product(d)).ToArray() } };
 			Engine.Later(() => listener.OnInitialized(Store.controller, new Store.Extensions()));
 		}
 	}
@@ -115,7 +115,17 @@ namespace StandIns
 		/// <summary>The products the store was started with.</summary>
 		public static IStoreController Controller { get { return controller; } }
 
-		public static Product Find(string productId) { return Array.Find(controller.products.all, p => p.definition.id == productId); }
+		static readonly Dictionary<string, Product> catalogue = new Dictionary<string, Product>();
+
+		/// <summary>The store's one product for the id, whichever controller shows it.</summary>
+		internal static Product Product(ProductDefinition definition)
+		{
+			if (!catalogue.ContainsKey(definition.id))
+				catalogue[definition.id] = new Product { definition = definition };
+			return catalogue[definition.id];
+		}
+
+		public static Product Find(string productId) { return catalogue[productId]; }
 
 		/// <summary>A test's own purchase: the product gets a receipt and the store asks the listener to process it.</summary>
 		public static void Buy(string productId)
