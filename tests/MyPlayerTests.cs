@@ -302,7 +302,9 @@ public class MyPlayerTests
 		player.tutorial.RopeQuestTutorialStep = RopeQuestTutorialStep.Progress;
 		player.tutorial.AppleQuestTutorialStep = AppleQuestTutorialStep.Start;
 		player.pet = new PlayerPet { template = ParseObjects.instance.npcs.GetTemplateByName("Lion"), hp = 50 };
-		player.Save();
+		World.SignIn();
+		player.Save(true);
+		Assert.True(StandIns.PlayGamesService.SavedGames.ContainsKey("Save0.json"));
 		player.NewGame();
 		SceneIsland.instance.spawnBuildingController.blocks.Clear();
 
