@@ -268,25 +268,38 @@ public class MyPlayerTests
 	}
 
 	[Fact]
-	public void DroppedItemsGoOutAndABoxIsTakenFrom()
+	public void DroppedItemsMakeBoxesThatAreTakenFromAndKeptBySave()
 	{
 		MyPlayer player = World.Fresh();
+		MApplication.instance.Init();
 		player.AddItem("Rock", 5);
+		player.DropItem(player.Item("Rock"));
+		player.DeleteItems();
+		player.AddItem("Stick", 2);
+		player.AddItem("Berries", 3);
+		player.DropAll();
+		Assert.Empty(player.items.Items);
+		Assert.Equal(new[] { "Rock 5", "Stick 2, Berries 3" }, player.dropBox.boxs.Select(b => string.Join(", ", b.items.Select(i => i.itemName + " " + i.itemCount))));
+
+		DropBox rocks = player.dropBox.boxs[0], rest = player.dropBox.boxs[1];
+		player.GetDropBox(rocks, rocks.items);
+		Assert.Equal(5, player.Count("Rock"));
+		player.GetDropBox(rest, rest.items.Take(1).ToList());
+		Assert.Equal(2, player.Count("Stick"));
+		Assert.Equal(new[] { rest }, player.dropBox.boxs);
+		player.Save(false);
+		player.NewGame();
+		MApplication.instance.Init();
+		SavePlayerItems kept = MyPlayer.instance.dropBox.boxs.Single().items.Single();
+		Assert.Equal(("Berries", 3), (kept.itemName, kept.itemCount));
+
+		player = MyPlayer.instance;
+		player.DeleteItems();
 		player.AddItem("StoneAxe", 1);
 		player.EquipItem(player.Item("StoneAxe"), true);
-		List<SavePlayerItems> dropped = null;
-		WorldEvents.OnPlayerDropItem += items => dropped = items;
+		player.AddItem("Rock", 1);
 		player.DropNotEqip();
-		Assert.Equal("Rock", dropped.Single().itemName);
-
-		DropBox box = new DropBox { items = PlayerItemsColection.ItemFoSave("Stick", 2).Concat(PlayerItemsColection.ItemFoSave("Rock", 3)).ToList() };
-		player.dropBox.boxs.Add(box);
-		player.GetDropBox(box, box.items.Take(1).ToList());
-		Assert.Equal(2, player.Count("Stick"));
-		Assert.Contains(box, player.dropBox.boxs);
-		player.GetDropBox(box, box.items);
-		Assert.Equal(8, player.Count("Rock"));
-		Assert.Empty(player.dropBox.boxs);
+		Assert.Equal("Rock", player.dropBox.boxs.Last().items.Single().itemName);
 	}
 
 	[Fact]
@@ -306,7 +319,6 @@ public class MyPlayerTests
 		player.Save(true);
 		Assert.True(StandIns.PlayGamesService.SavedGames.ContainsKey("Save0.json"));
 		player.NewGame();
-		SceneIsland.instance.spawnBuildingController.blocks.Clear();
 
 		MApplication.instance.Init();
 		MyPlayer loaded = MyPlayer.instance;

@@ -12,13 +12,13 @@ using Xunit;
 
 static class World
 {
-	/// <summary>Points saves and PlayerPrefs at an empty folder, empties the services and starts a new game.</summary>
+	/// <summary>Points saves and PlayerPrefs at an empty folder, empties the services and starts a new game on an empty scene.</summary>
 	public static MyPlayer Fresh()
 	{
 		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "survival-tests", Guid.NewGuid().ToString("N"));
 		MyPlayer.instance.NewGame();
+		MyPlayer.instance.Clear();
 		AtomicActionChecker.Log.Clear();
-		SceneIsland.instance.spawnBuildingController.blocks.Clear();
 		PlayGamesService.Scores.Clear();
 		PlayGamesService.Achievements.Clear();
 		PlayGamesService.SignInFails = false;

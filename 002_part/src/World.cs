@@ -154,6 +154,12 @@ public class DropBoxManager
 {
 	public List<DropBox> boxs = new List<DropBox>();
 
+	/// <summary>Dropped items go into the world in a new box.</summary>
+	public void Add(List<SavePlayerItems> items)
+	{
+		boxs.Add(new DropBox { items = items });
+	}
+
 	/// <summary>An emptied box is removed.</summary>
 	public void CheckDestroy(DropBox box)
 	{
@@ -240,7 +246,8 @@ public class BuildingManager
 
 	public void Clear()
 	{
-		blocks.RemoveAll(block => buildings.Exists(b => b.uniqueId == block.uniqueId));
+		// Every block in the scene is a building, the previous game's ones too.
+		blocks.Clear();
 		buildings.Clear();
 	}
 }
