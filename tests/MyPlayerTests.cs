@@ -271,7 +271,6 @@ public class MyPlayerTests
 	public void DroppedItemsMakeBoxesThatAreTakenFromAndKeptBySave()
 	{
 		MyPlayer player = World.Fresh();
-		MApplication.instance.Init();
 		player.AddItem("Rock", 5);
 		player.DropItem(player.Item("Rock"));
 		player.DeleteItems();

@@ -207,18 +207,8 @@ namespace Survival.Interface.Game.Offer
 		/// <summary>The video has been watched: the selected offer's rewards are given.</summary>
 		public void OnAdsShow((Offer offer, int card) selected)
 		{
-			ShopTemplateActionsItems[] items;
-			ShopTemplateActionsMoney[] money;
-			ShopTemplateActionsPet[] pet;
-			if (selected.offer.Card == null)
-			{
-				items = selected.offer.ValuableRewards.Items;
-				money = selected.offer.ValuableRewards.Money;
-				pet = selected.offer.ValuableRewards.Pet;
-			}
-			else
-				CheckCard(selected.offer, selected.card, out items, out money, out pet);
-			RewardPanel.Instance.Show(items, money, pet, selected.offer.Currency, new ActionEntityWhereFromShop { Name = "Ads" });
+			ValuableRewards rewards = selected.offer.Card == null ? selected.offer.ValuableRewards : selected.offer.Card.Variants[selected.card];
+			RewardPanel.Instance.Show(rewards.Items, rewards.Money, rewards.Pet, selected.offer.Currency, new ActionEntityWhereFromShop { Name = "Ads" });
 		}
 
 		public void CheckCard(Offer offer, int variant, out ShopTemplateActionsItems[] items, out ShopTemplateActionsMoney[] money, out ShopTemplateActionsPet[] pet)
