@@ -21,6 +21,7 @@ public class GPGSLoginTests
 		Assert.Equal(7, GPGSLogin.Deads);
 		Assert.Equal(2, GPGSLogin.LaunchGame);
 		Assert.Equal(3, GPGSLogin.TameAnimals);
+		Assert.Equal(3, PlayGamesService.Achievements["CgkI3Lj26q8UEAIQCg"].steps);
 		Assert.Equal(100, World.Progress("CgkI3Lj26q8UEAIQBw"));
 
 		PlayGamesService.Scores["CgkI3Lj26q8UEAIQAg"] = 9;
@@ -63,8 +64,10 @@ public class GPGSLoginTests
 		World.Settle();
 		Assert.Equal(3, PlayGamesService.Achievements["CgkI3Lj26q8UEAIQIQ"].steps);
 		PlayGamesService.Achievements["CgkI3Lj26q8UEAIQIQ"].steps = 0;
+		PlayGamesService.SetTotalSteps("CgkI3Lj26q8UEAIQJA", 50);
 		GPGSLogin.UpdateAchivmentResourcesTypeCount(9, 7);
 		World.Settle();
+		Assert.Equal(7, PlayGamesService.Achievements["CgkI3Lj26q8UEAIQJA"].steps);
 		Assert.Equal(2, PlayGamesService.Achievements["CgkI3Lj26q8UEAIQIQ"].steps);
 		Assert.Equal(2, Balance.Get(Currency.CRYSTAL_EGG));
 		GPGSLogin.UpdateAchivmentResourcesTypeCount(9, 9);
@@ -96,12 +99,14 @@ public class GPGSLoginTests
 	{
 		MyPlayer player = World.Fresh();
 		World.SignIn();
-		foreach (string id in new[] { "CgkI3Lj26q8UEAIQCg", "CgkI3Lj26q8UEAIQCw", "CgkI3Lj26q8UEAIQHw", "CgkI3Lj26q8UEAIQFQ", "CgkI3Lj26q8UEAIQFg", "CgkI3Lj26q8UEAIQGw", "CgkI3Lj26q8UEAIQGg" })
+		foreach (string id in new[] { "CgkI3Lj26q8UEAIQCg", "CgkI3Lj26q8UEAIQCw", "CgkI3Lj26q8UEAIQHw", "CgkI3Lj26q8UEAIQFQ", "CgkI3Lj26q8UEAIQFg", "CgkI3Lj26q8UEAIQGw", "CgkI3Lj26q8UEAIQGg", "CgkI3Lj26q8UEAIQDQ" })
 			PlayGamesService.SetTotalSteps(id, 100);
 		GPGSLogin.NewTameAnimals(5);
 		World.Settle();
 		GPGSLogin.NewTameAnimals(5);
 		GPGSLogin.ShootCount = 3;
+		GPGSLogin.Kills++;
+		GPGSLogin.Kills++;
 		GPGSLogin.Day = 5;
 		player.AddItem("Leaf", 50);
 		World.Settle();
@@ -111,6 +116,7 @@ public class GPGSLoginTests
 		Assert.Equal(2, PlayGamesService.Achievements["CgkI3Lj26q8UEAIQCg"].steps);
 		Assert.Equal(1, PlayGamesService.Achievements["CgkI3Lj26q8UEAIQCw"].steps);
 		Assert.Equal(3, PlayGamesService.Achievements["CgkI3Lj26q8UEAIQHw"].steps);
+		Assert.Equal(2, PlayGamesService.Achievements["CgkI3Lj26q8UEAIQDQ"].steps);
 		Assert.Equal(5, PlayGamesService.Achievements["CgkI3Lj26q8UEAIQFg"].steps);
 		Assert.Equal(5, PlayGamesService.Scores["CgkI3Lj26q8UEAIQAQ"]);
 		Assert.Equal(40, PlayGamesService.Achievements["CgkI3Lj26q8UEAIQGw"].steps);

@@ -18,15 +18,16 @@ public class GPGSLogin : MonoBehaviour
     private static Action<bool> OnUpdateTime = UpdateLeaderboardCallBack;
     private static Action<bool> OnUpdateDay = UpdateLeaderboardCallBack;
     /// <summary>
-    /// These run when a leaderboard load finishes. They overwrite the local counter with the
-    /// player's score from the service, through the setter, which also reports the value again.
+    /// These run when a leaderboard load finishes. They raise the local counter to the player's
+    /// score from the service, through the setter, which also reports the value again. A load with
+    /// no own score, or a lower one than the local counter, changes nothing.
     /// </summary>
-    private static Action<LeaderboardScoreData> OnDeads = (data) => { Deads = (int)data.PlayerScore.value; };
-    private static Action<LeaderboardScoreData> OnKills = (data) => { Kills = (int)data.PlayerScore.value; };
-    private static Action<LeaderboardScoreData> OnBuilds = (data) => { Builds = (int)data.PlayerScore.value; };
-    private static Action<LeaderboardScoreData> OnCraftItem = (data) => { CraftItem = (int)data.PlayerScore.value; };
-    private static Action<LeaderboardScoreData> OnTimeM = (data) => { TimeM = (int)data.PlayerScore.value; };
-    private static Action<LeaderboardScoreData> OnDay = (data) => { Day = (int)data.PlayerScore.value; };
+    private static Action<LeaderboardScoreData> OnDeads = (data) => { if (data.PlayerScore != null && data.PlayerScore.value > Deads) { Deads = (int)data.PlayerScore.value; } };
+    private static Action<LeaderboardScoreData> OnKills = (data) => { if (data.PlayerScore != null && data.PlayerScore.value > Kills) { Kills = (int)data.PlayerScore.value; } };
+    private static Action<LeaderboardScoreData> OnBuilds = (data) => { if (data.PlayerScore != null && data.PlayerScore.value > Builds) { Builds = (int)data.PlayerScore.value; } };
+    private static Action<LeaderboardScoreData> OnCraftItem = (data) => { if (data.PlayerScore != null && data.PlayerScore.value > CraftItem) { CraftItem = (int)data.PlayerScore.value; } };
+    private static Action<LeaderboardScoreData> OnTimeM = (data) => { if (data.PlayerScore != null && data.PlayerScore.value > TimeM) { TimeM = (int)data.PlayerScore.value; } };
+    private static Action<LeaderboardScoreData> OnDay = (data) => { if (data.PlayerScore != null && data.PlayerScore.value > Day) { Day = (int)data.PlayerScore.value; } };
     private static Action Collect5LayingEggsRewardAction = Collect5LayingEggsReward;
     private static Action Collect15LayingEggsRewardAction = Collect15LayingEggsReward;
     private static Action Collect30LayingEggsRewardAction = Collect30LayingEggsReward;
@@ -34,8 +35,9 @@ public class GPGSLogin : MonoBehaviour
     /// <summary>
     /// Restores local counters from the service's achievement state. Each counter is only ever
     /// raised, never lowered. For incremental achievements the percentage is turned back into a
-    /// count: 60% of a 5-step target gives 3. Each assignment goes through a property setter, which
-    /// saves the value and reports it to the service again.
+    /// count: 60% of a 5-step target gives 3, and that count is kept as already sent, so the service
+    /// is not given it again. Each assignment goes through a property setter, which saves the value
+    /// and reports it to the service again.
     /// </summary>
     private static Action<IAchievement[]> OnLoadAchivments = (data) =>
     {
@@ -56,10 +58,12 @@ public class GPGSLogin : MonoBehaviour
                     break;
                 case "CgkI3Lj26q8UEAIQCg":
                     result = (int)(achieve.percentCompleted / 100.0 * 5);
+                    PlayerPrefs.SetFloat("IncrementAchievement_" + achieve.id, result);
                     if (TameAnimals < result) { TameAnimals = result; }
                     break;
                 case "CgkI3Lj26q8UEAIQCw":
                     result = (int)(achieve.percentCompleted / 100.0 * 15);
+                    PlayerPrefs.SetFloat("IncrementAchievement_" + achieve.id, result);
                     if (TameAnimalsId < result) { TameAnimalsId = result; }
                     break;
                 case "CgkI3Lj26q8UEAIQDA":
@@ -855,10 +859,10 @@ public class GPGSLogin : MonoBehaviour
     }
 
     /// <summary>
-    /// Reports only the growth since the last successful report for this id. The running total is
-    /// kept on the device under "IncrementAchievement_" + id, so the service gets a delta and not
-    /// an absolute value. For example, with 3 stored, steps 7 and maxStep 5, steps is clamped to 5,
-    /// so 2 steps are sent and 5 is stored.
+    /// Reports only the growth since the last report for this id that has not failed. The running
+    /// total is kept on the device under "IncrementAchievement_" + id, so the service gets a delta
+    /// and not an absolute value. For example, with 3 stored, steps 7 and maxStep 5, steps is
+    /// clamped to 5, so 2 steps are sent and 5 is stored.
     /// </summary>
     static void IncrementAchievement(string achievementId, float steps, float maxStep, string achievementName, Action RewardAction = null)
     {
@@ -886,6 +890,9 @@ public class GPGSLogin : MonoBehaviour
         {
             return;
         }
+        // The new total is kept before the service answers, so a call made meanwhile sends only
+        // its own growth.
+        PlayerPrefs.SetFloat(key, steps);
 
         PlayGamesPlatform.Instance.IncrementAchievement(achievementId, addStep, (bool result) =>
         {
@@ -893,8 +900,8 @@ public class GPGSLogin : MonoBehaviour
             {
                 MyDebug.Log("Achivment IncrementAchievement is " + result);
             }
-            // Both the reward and the stored total depend on the service confirming. A failed call
-            // leaves the old total, so the same delta is sent again next time.
+            // The reward depends on the service confirming. A failed call takes its delta back off
+            // the stored total, so it is sent again next time.
             if (result)
             {
                 // The reward fires only on the call that reaches maxStep, so it depends on the
@@ -906,9 +913,12 @@ public class GPGSLogin : MonoBehaviour
                         RewardAction.Invoke();
                     }
                 }
-                PlayerPrefs.SetFloat(key, steps);
-                PlayerPrefs.Save();
             }
+            else
+            {
+                PlayerPrefs.SetFloat(key, PlayerPrefs.GetFloat(key, 0) - addStep);
+            }
+            PlayerPrefs.Save();
         });
     }
 
